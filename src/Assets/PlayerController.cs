@@ -94,7 +94,7 @@ public class PlayerController : MonoBehaviour
         if (Input.GetKey("d")) { return 1; }
         if (Input.GetKey("w")) { return 0; }
         if (Input.GetKey("s")) { return 2; }
-        return -1;
+        return swipe();
     }
 
     // for detecting swiping and converting into usable input
