@@ -54,15 +54,22 @@ public class JobTests
         Assert.Equal("8,2 9,2 10,2", Boa());
         Swipe(100, 100, 130, 150);
         Assert.Equal("8,3 8,2 9,2", Boa());
+        Swipe(300, 100, 200, 100, 15);
+        Assert.Equal("7,3 8,3 8,2", Boa());
     }
 
-    static void Swipe(float x0, float y0, float x1, float y1)
+    // A swipe that begins right away and moves over the given number of frames.
+    static void Swipe(float x0, float y0, float x1, float y1, int moves = 1)
     {
-        foreach ((TouchPhase phase, float x, float y) in new[] { (TouchPhase.Began, x0, y0), (TouchPhase.Moved, x1, y1), (TouchPhase.Ended, x1, y1) })
+        Input.touches = new[] { new Touch { phase = TouchPhase.Began, position = new Vector2(x0, y0) } };
+        Frames(1);
+        for (int i = 1; i <= moves; i++)
         {
-            Input.touches = new[] { new Touch { phase = phase, position = new Vector2(x, y) } };
+            Input.touches = new[] { new Touch { phase = TouchPhase.Moved, position = Vector2.Lerp(new Vector2(x0, y0), new Vector2(x1, y1), i / (float)moves) } };
             Frames(1);
         }
+        Input.touches = new[] { new Touch { phase = TouchPhase.Ended, position = new Vector2(x1, y1) } };
+        Frames(1);
     }
 
     [Fact]
@@ -76,6 +83,12 @@ public class JobTests
         Assert.Equal("7,2 8,2 9,2", Boa());
         Seconds(2f);
         Assert.Equal("6,2 7,2 8,2", Boa());
+        Scene(g => Seconds(5f));
+        Countdown();
+        Key("w");
+        Assert.Equal("8,3 8,2 9,2", Boa());
+        Seconds(3.6f);
+        Assert.Equal("8,4 8,3 8,2", Boa());
     }
 
     [Fact]
@@ -223,6 +236,7 @@ public class JobTests
         Assert.Null(Menu());
         Seconds(3f);
         Assert.StartsWith("Cash Boa broke the Bank!\nYou got $6.00 in 00:0", Menu());
+        Assert.Equal(0, Engine.coroutines);
     }
 
     [Fact]

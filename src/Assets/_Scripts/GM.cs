@@ -99,8 +99,9 @@ public class GM : MonoBehaviour
         borderInit();
 
         sTime = Time.time;
-        lastTurn = sTime;
-        lastMove = sTime;
+        pTimeStart = sTime;
+        lastTurn = 0;
+        lastMove = 0;
     }
 
     public IEnumerator startCount() {
@@ -142,11 +143,9 @@ public class GM : MonoBehaviour
     }
 
     void LateUpdate() {
-        if (win) {
-            StartCoroutine(script.winner());
-        }
-        if(script.countSqueezeArea() <= 0) {
+        if(!win && script.countSqueezeArea() <= 0) {
             win = true;
+            StartCoroutine(script.winner());
         }
     }
 
