@@ -18,7 +18,6 @@ namespace UnityEngine {
         internal static readonly List<Component> components = new List<Component>();
         internal static readonly List<GameObject> destroyed = new List<GameObject>();
         static readonly List<Routine> routines = new List<Routine>();
-        public static int coroutines => routines.Count;
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 

@@ -236,7 +236,10 @@ public class JobTests
         Assert.Null(Menu());
         Seconds(3f);
         Assert.StartsWith("Cash Boa broke the Bank!\nYou got $6.00 in 00:0", Menu());
-        Assert.Equal(0, Engine.coroutines);
+        // The message is written once: a cleared text stays cleared.
+        Ui().menuText.GetComponent<Text>().text = "";
+        Seconds(0.1f);
+        Assert.Equal("", Menu());
     }
 
     [Fact]
