@@ -216,7 +216,7 @@ public class VictimController : MonoBehaviour
     public void cashDrop(int[] end, int val, bool arc)
     {
         GameObject cash;
-        Vector2 instPos = (Vector2)transform.position;
+        Vector2 instPos = transform.position;
         cash = ((Transform)Instantiate(GM.script.CashPref, 
             instPos, Quaternion.identity)).gameObject;
         cash.transform.parent = GM.script.cashHold.transform;

@@ -184,7 +184,7 @@ public class BodyController : MonoBehaviour
     }
 
     public void move() {
-        rb.MovePosition(new Vector2((float)dest[0], (float)dest[1]) + GM.localAdj);
+        rb.MovePosition(new Vector2(dest[0], dest[1]) + GM.localAdj);
         System.Array.Copy(dest, coord, 2);
     }
 

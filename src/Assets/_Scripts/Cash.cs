@@ -30,7 +30,7 @@ public class Cash : MonoBehaviour
     {
         if (!moving) {
             col.enabled = true;
-            transform.localPosition = new Vector2((float)coord[0], (float)coord[1] + 0.15f * Mathf.Sin((Mathf.PI / osciTime) * (GM.cTime - t0)));
+            transform.localPosition = new Vector2(coord[0], coord[1] + 0.15f * Mathf.Sin((Mathf.PI / osciTime) * (GM.cTime - t0)));
         }
     }
 
@@ -68,8 +68,8 @@ public class Cash : MonoBehaviour
         float travelTime = GM.script.cashTime;
         float prog = 0;
 
-        Vector2 start = (Vector2)transform.position;
-        Vector2 end = new Vector2((float)dest[0], (float)dest[1]) + GM.localAdj;
+        Vector2 start = transform.position;
+        Vector2 end = new Vector2(dest[0], dest[1]) + GM.localAdj;
 
 
         moving = true;

@@ -273,7 +273,7 @@ public class GM : MonoBehaviour
     public void grow() {
         int newInd = Boa.Count - 1;
         GameObject newbody;
-        Vector2 att = (Vector2)Boa[newInd - 1].transform.localPosition;
+        Vector2 att = Boa[newInd - 1].transform.localPosition;
 
         if ((1 + (newInd - 1) % 3) == 1) {
             newbody = ((Transform)Instantiate(Body1, att + localAdj, Quaternion.identity)).gameObject;

@@ -46,7 +46,7 @@ public class Pathfinder : MonoBehaviour
         bool goTime = true;
         for (int i = 0; i < size; i++) {
             dist = Mathf.Abs(end[0] - start[i, 0]) + Mathf.Abs(end[1] - start[i, 1]);
-            goTime = (((start[i, 0] != avoid[0]) || (start[i, 1] != avoid[1])) ? true : false);
+            goTime = (start[i, 0] != avoid[0]) || (start[i, 1] != avoid[1]);
             if ( (dist == 0) || ( (!Pathfinder.onBorder(start[i, 0], start[i, 1])) && goTime ) ) {
                 if (dist < maxX) {
                     maxX = dist;
