@@ -66,8 +66,7 @@ public class PlayerController : MonoBehaviour
     void handleInput() // fixes body animations, updates destinations, handles input, and moves the snake
     {
         if (!canMove || GM.paused || moving || GM.lastMove + GM.moveTime > GM.cTime) { swipe(); return; } // keeps a touch's start
-        int angle = -1;
-        angle = keyIn();
+        int angle = keyIn();
         if (angle >= 0) // if player has chosen direction, locks in movement and draws the correct facing head graphic
         {
             

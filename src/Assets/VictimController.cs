@@ -95,8 +95,7 @@ public class VictimController : MonoBehaviour
         squeezed = true;
         GetComponent<Animator>().SetBool("Squeeze", true);
         sound.PlayOneShot(gaspSnd, SoundController.sfx);
-        int[] victimCube = new int[2];
-        victimCube = GM.playerCon().dest;
+        int[] victimCube = GM.playerCon().dest;
         victimCube = Pathfinder.randAtDist(victimCube, Pathfinder.minDist(victimCube , 0), 0);
         cashDrop(victimCube, tier + 1, true);
         newGoal(false);
@@ -140,7 +139,6 @@ public class VictimController : MonoBehaviour
                 cash *= GM.script.cashMult[tier];
                 sound.PlayOneShot(cashInSnd, SoundController.sfx);
             }
-            goal = new int[2];
             // pick random border position as new goal
             temp = Random.Range(1, 1 + 2 * (GM.width + GM.height));
             int temp2 = 0;

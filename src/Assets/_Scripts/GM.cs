@@ -183,7 +183,6 @@ public class GM : MonoBehaviour
     }
 
     public void boardUp() {
-        int i, j;
         int[] xy = new int[2];
         System.Array.Clear(board, 0, board.Length);
 
@@ -203,8 +202,7 @@ public class GM : MonoBehaviour
             board[xy[0], xy[1]] = 6;
         }
         // Add Tail & Body Array
-        i = 1;
-        for(; i < Boa.Count; i++) {
+        for (int i = 1; i < Boa.Count; i++) {
             System.Array.Copy(Boa[i].GetComponent<BodyController>().coord, xy, 2);
             if (i == (Boa.Count) - 1) {
                 board[xy[0], xy[1]] = 4;
@@ -225,10 +223,8 @@ public class GM : MonoBehaviour
         }
 
         // Add Border
-        i = 0;
-        for (; i <= width + 1; i++) {
-            j = 0;
-            for (; j <= height + 1; j++) {
+        for (int i = 0; i <= width + 1; i++) {
+            for (int j = 0; j <= height + 1; j++) {
                 if (i == 0 || i == width + 1 || j == 0 || j == height + 1) {
                     board[i, j] = -1;
                 }

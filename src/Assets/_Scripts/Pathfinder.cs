@@ -82,10 +82,7 @@ public class Pathfinder : MonoBehaviour
         int[] dirChoice = { 0, 1, 3, 2 };
         int dirMod = 0;
         int dirDec = -1;
-        int i = 0;
-        bool[] dirs = new bool[4];
-        
-        dirs = Pathfinder.getSur(start, passable);
+        bool[] dirs = Pathfinder.getSur(start, passable);
 
         if (countTrue(dirs) < 1) { // If contained inside, return start
             return start;
@@ -106,8 +103,7 @@ public class Pathfinder : MonoBehaviour
                 dirMod = 0;
                 break;
         }
-        i = 0;
-        for (; i < 4; i++) {
+        for (int i = 0; i < 4; i++) {
             dirChoice[i] = (dirChoice[i] + dirMod) % 4;
         }
         foreach (int d in dirChoice) {
@@ -146,9 +142,7 @@ public class Pathfinder : MonoBehaviour
         int l = 0;
         int c = 0;
         int i = 0;
-        bool[] dirs = new bool[4];
-
-        dirs = Pathfinder.getSur(start, passable);
+        bool[] dirs = Pathfinder.getSur(start, passable);
         l = Pathfinder.countTrue(dirs);
         if (l < 1) { // If contained inside, return start
             return start;
