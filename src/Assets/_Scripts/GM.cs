@@ -204,7 +204,7 @@ public class GM : MonoBehaviour
         // Add Tail & Body Array
         for (int i = 1; i < Boa.Count; i++) {
             System.Array.Copy(Boa[i].GetComponent<BodyController>().coord, xy, 2);
-            if (i == (Boa.Count) - 1) {
+            if (i == Boa.Count - 1) {
                 board[xy[0], xy[1]] = 4;
             }
             else {

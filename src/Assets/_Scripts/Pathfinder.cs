@@ -124,10 +124,10 @@ public class Pathfinder : MonoBehaviour
                 result[0]++;
                 break;
             case 2:
-                result[1] += (-1);
+                result[1]--;
                 break;
             case 3:
-                result[0] += (-1);
+                result[0]--;
                 break;
             default:
                 result[1]++;
@@ -159,10 +159,10 @@ public class Pathfinder : MonoBehaviour
                         dirArr[c, 0]++;
                         break;
                     case 2:
-                        dirArr[c, 1] += (-1);
+                        dirArr[c, 1]--;
                         break;
                     case 3:
-                        dirArr[c, 0] += (-1);
+                        dirArr[c, 0]--;
                         break;
                     default:
                         dirArr[c, 1]++;
