@@ -33,47 +33,47 @@ public class Pathfinder : MonoBehaviour
         return result;
     }
 
-    public static int minDistanceDest(int[,] start, int[] end, int[] avoid) {
-        int size = start.GetLength(0);
-        int maxX = GM.width + GM.height + 2;
-        int min = maxX;
-        int minA = maxX;
-        int dist = maxX;
-        int boardDistMin = -1;
-        int boardDist = -1;
-        int no = -1;
+    public static int minDistanceDest(int[,] cells, int[] end, int[] avoid) {
+        int size = cells.GetLength(0);
+        int minOpen = GM.width + GM.height + 2;
+        int minBack = minOpen;
+        int minBorder = minOpen;
+        int dist = minOpen;
+        int open = -1;
+        int back = -1;
+        int border = -1;
 
-        bool goTime = true;
+        bool notAvoided = true;
         for (int i = 0; i < size; i++) {
-            dist = Mathf.Abs(end[0] - start[i, 0]) + Mathf.Abs(end[1] - start[i, 1]);
-            goTime = (start[i, 0] != avoid[0]) || (start[i, 1] != avoid[1]);
-            if ( (dist == 0) || ( (!Pathfinder.onBorder(start[i, 0], start[i, 1])) && goTime ) ) {
-                if (dist < maxX) {
-                    maxX = dist;
-                    boardDistMin = i;
+            dist = Mathf.Abs(end[0] - cells[i, 0]) + Mathf.Abs(end[1] - cells[i, 1]);
+            notAvoided = (cells[i, 0] != avoid[0]) || (cells[i, 1] != avoid[1]);
+            if ( (dist == 0) || ( (!Pathfinder.onBorder(cells[i, 0], cells[i, 1])) && notAvoided ) ) {
+                if (dist < minOpen) {
+                    minOpen = dist;
+                    open = i;
                 }
             }
-            else if( (dist == 0) || (!Pathfinder.onBorder(start[i, 0], start[i, 1])) ) { 
-                if (dist < min) {
-                    min = dist;
-                    boardDist = i;
+            else if( (dist == 0) || (!Pathfinder.onBorder(cells[i, 0], cells[i, 1])) ) { 
+                if (dist < minBack) {
+                    minBack = dist;
+                    back = i;
                 }
             }
             else {
-                if (dist < minA) {
-                    minA = dist;
-                    no = i;
+                if (dist < minBorder) {
+                    minBorder = dist;
+                    border = i;
                 }
             }
         }
-        if (boardDistMin != -1) {
-            return boardDistMin;
+        if (open != -1) {
+            return open;
         }
-        else if (boardDist != -1) {
-            return boardDist;
+        else if (back != -1) {
+            return back;
         }
         else {
-            return no;
+            return border;
         }
     }
     
