@@ -1,4 +1,4 @@
-// One test a job of ../shared/jobs.md, played through the scene that Program.cs builds.
+// One test for each thing the game does, played through the scene that Program.cs builds.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

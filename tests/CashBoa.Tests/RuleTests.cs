@@ -1,4 +1,4 @@
-// The rules that the jobs rest on.
+// The rules that play rests on.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
